@@ -17,4 +17,11 @@ public class Global : MonoBehaviour {
 
 	public static string deviceId;		//	デバイスキー
 	public static string country;		//	国
+
+	void Awake ()
+	{
+		//	起動時に設定
+		mono = this;
+		country = UserDataManager.GetCountry ();
+	}
 }

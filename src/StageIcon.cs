@@ -26,6 +26,7 @@ public class StageIcon : MonoBehaviour {
 
 	public void Init ()
 	{
+		StageModeManager.LoadStarData ();
 		InitStageIndex ();
 		InitLock ();
 		InitStar ();

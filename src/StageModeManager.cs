@@ -14,6 +14,7 @@ public class StageModeManager : GameManager {
 
 	private void Start ()
 	{
+		LoadStarData ();
 		Init ();
 	}
 
@@ -72,7 +73,7 @@ public class StageModeManager : GameManager {
 				int starTotal = (int)(4 * (timeGauge.restTime / timeGauge.maxTime));
 				if (StageData.stageNumber >= 0) {
 					// Saves when the stage is beyond the saved data or beats the stored best.
-					if (StageData.stageNumber > starData.Count - 1 || starTotal > starData [StageData.stageNumber - 1]) {
+					if (StageData.stageNumber - 1 > starData.Count - 1 || starTotal > starData [StageData.stageNumber - 1]) {
 						SaveStarData (StageData.stageNumber, starTotal);
 					}
 				}
