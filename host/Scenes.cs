@@ -12,7 +12,7 @@ public static class Scenes
 {
 	public static SceneManager.Scene developScene = SceneManager.Scene.None;
 
-	static readonly string[] colours = { "red", "blue", "green", "yellow" };
+	static readonly string[] colours = { "red", "blue", "green" };
 
 	public static void RegisterAll ()
 	{
