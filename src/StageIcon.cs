@@ -91,7 +91,11 @@ public class StageIcon : MonoBehaviour {
 			mes.sendObjects [0].sendObject = gameObject;
 			mes.sendObjects [0].methodName = "SetStage";
 
-			AnalyticsButton analyticsButton = gameObject.AddComponent<AnalyticsButton> ();
+			// Init runs from StageIconManager and again from Start: one button, so one event a tap.
+			AnalyticsButton analyticsButton = GetComponent<AnalyticsButton> ();
+			if (analyticsButton == null) {
+				analyticsButton = gameObject.AddComponent<AnalyticsButton> ();
+			}
 			analyticsButton.label = "Stage_" + (stageIndex-1).ToString ("000");
 
 		} else {
