@@ -17,7 +17,7 @@ public static class AndroidDevice
 		calls.Add (className + "." + method + "(" + string.Join (", ", args.Select (Format)) + ")");
 		switch (method) {
 		case "openDialog":
-			dialog = args.Select (a => a == null ? null : Format (a)).ToArray ();
+			dialog = Array.ConvertAll (args, a => (string)a);
 			break;
 		case "closeDialog":
 		case "closeAllDialog":

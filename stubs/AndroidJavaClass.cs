@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		public void CallStatic (string methodName, params object[] args)
 		{
-			global::AndroidDevice.Call (className, methodName, args ?? new object[] { null });
+			global::AndroidDevice.Call (className, methodName, args);
 		}
 
 		public void Dispose ()

@@ -8,10 +8,8 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
-		public Collider collider { get { return GetComponent<Collider> (); } }
 		public T GetComponent<T> () where T : Component { return go.GetComponent<T> (); }
 		public void SendMessage (string methodName) { go.SendMessage (methodName); }
-		public void SendMessage (string methodName, object value) { go.SendMessage (methodName, value); }
 	}
 
 	public class Behaviour : Component

@@ -9,29 +9,27 @@ namespace UnityEngine
 	{
 		internal const float Frame = 1f / 60f;
 		internal static double realTime, gameTime;
-		static float scale = 1f;
-		public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
-		public static float deltaTime { get { return Frame * scale; } }
+		public static float timeScale { get; set; } = 1f;
+		public static float deltaTime { get { return Frame * timeScale; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float time { get { return (float)gameTime; } }
 		public static float realtimeSinceStartup { get { return (float)realTime; } }
 
 		internal static void Advance ()
 		{
 			realTime += Frame;
-			gameTime += Frame * scale;
+			gameTime += deltaTime;
 		}
 
 		internal static void Reset ()
 		{
 			realTime = gameTime = 0.0;
-			scale = 1f;
+			timeScale = 1f;
 		}
 	}
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, Home, Menu,
+		Escape,
 	}
 
 	// Set by PlayerLoop.SetMouse and PlayerLoop.PressKey; edges last for one Step.
@@ -42,9 +40,9 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode> ();
 
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton (int button) { return button == 0 && held; }
-		public static bool GetMouseButtonDown (int button) { return button == 0 && down; }
-		public static bool GetMouseButtonUp (int button) { return button == 0 && up; }
+		public static bool GetMouseButton (int button) { return held; }
+		public static bool GetMouseButtonDown (int button) { return down; }
+		public static bool GetMouseButtonUp (int button) { return up; }
 		public static bool GetKeyDown (KeyCode key) { return keysDown.Contains (key); }
 
 		internal static void ClearEdges ()
@@ -66,14 +64,14 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; }
 		public static void Quit () { PlayerLoop.quitCalled = true; }
 
-		// The scene is built at the end of a Step once allowSceneActivation is true; null for an unknown scene.
+		// The scene is built at the end of a Step once allowSceneActivation is true.
 		public static AsyncOperation LoadLevelAsync (string levelName)
 		{
 			return PlayerLoop.QueueLoad (levelName);
 		}
 	}
 
-	public class AsyncOperation : IYieldDone
+	public class AsyncOperation
 	{
 		internal string scene;
 		public bool allowSceneActivation = true;
@@ -81,24 +79,17 @@ namespace UnityEngine
 	}
 
 	// Lines go to Debug.lines; the host prints and clears them.
-	public static partial class Debug
+	public static class Debug
 	{
 		public static List<string> lines = new List<string> ();
 
-		static void Add (string line)
-		{
-			lock (lines) {
-				lines.Add (line);
-			}
-		}
-
-		public static void Log (object message) { Add (message == null ? "Null" : message.ToString ()); }
-		public static void LogError (object message) { Add ("Error: " + message); }
+		public static void Log (object message) { lines.Add (message.ToString ()); }
+		public static void LogError (object message) { lines.Add ("Error: " + message); }
 
 		public static void LogException (Exception e)
 		{
 			string at = e.TargetSite == null ? "" : " (at " + e.TargetSite.DeclaringType?.Name + "." + e.TargetSite.Name + ")";
-			Add ("Exception: " + e.GetType ().Name + ": " + e.Message + at);
+			lines.Add ("Exception: " + e.GetType ().Name + ": " + e.Message + at);
 		}
 	}
 
@@ -109,16 +100,12 @@ namespace UnityEngine
 		public static int seed { set { rng = new System.Random (value); } }
 
 		// The top is never returned.
-		public static int Range (int min, int max) { return max <= min ? min : rng.Next (min, max); }
-		public static float Range (float min, float max) { return min + (float)rng.NextDouble () * (max - min); }
+		public static int Range (int min, int max) { return rng.Next (min, max); }
 	}
 
-	[AttributeUsage (AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
 
-	[AttributeUsage (AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
-	[AttributeUsage (AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute { }
+
+	public class SerializeField : Attribute { }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool dontDestroyOnLoad;
 		Transform tr;
 
-		public GameObject () : this ("New Game Object") { }
 		public GameObject (string name) : this (name, true) { }
 
 		// withTransform false: Instantiate adds the cloned Transform itself.
@@ -29,7 +28,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance (type, true);
 			c.go = this;
 			components.Add (c);
-			if (c is Transform t && tr == null) {
+			if (c is Transform t) {
 				tr = t;
 			}
 			if (c is Behaviour b) {
@@ -88,16 +87,15 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage (string methodName) { Send (methodName, false, null); }
-		public void SendMessage (string methodName, object value) { Send (methodName, true, value); }
+		public void SendMessage (string methodName) { SendMessage (methodName, null); }
 
 		// Calls the method on every component; no receiver at all is an error, as in Unity.
-		void Send (string methodName, bool withValue, object value)
+		public void SendMessage (string methodName, object value)
 		{
 			bool received = false;
 			if (!destroyed) {
 				foreach (Component c in components.ToArray ()) {
-					received |= !c.destroyed && PlayerLoop.Call (c, methodName, withValue, value);
+					received |= !c.destroyed && PlayerLoop.Call (c, methodName, value);
 				}
 			}
 			if (!received) {

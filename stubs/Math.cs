@@ -1,6 +1,5 @@
 // Stand-in for Unity's math types: Vector2, Vector3, Quaternion, Color, Rect and Mathf.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -16,35 +15,17 @@ namespace UnityEngine
 		}
 
 		public static implicit operator Vector2 (Vector3 v) { return new Vector2 (v.x, v.y); }
-		public static implicit operator Vector3 (Vector2 v) { return new Vector3 (v.x, v.y, 0f); }
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
-		public Vector3 (float x, float y) { this.x = x; this.y = y; z = 0f; }
 		public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 zero { get { return new Vector3 (0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3 (1f, 1f, 1f); } }
-		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 operator + (Vector3 a, Vector3 b) { return new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator - (Vector3 a, Vector3 b) { return new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator - (Vector3 a) { return new Vector3 (-a.x, -a.y, -a.z); }
 		public static Vector3 operator * (Vector3 a, float d) { return new Vector3 (a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator * (float d, Vector3 a) { return a * d; }
-		public static Vector3 operator / (Vector3 a, float d) { return new Vector3 (a.x / d, a.y / d, a.z / d); }
-
-		// Equal within a tiny distance, as in Unity.
-		public static bool operator == (Vector3 a, Vector3 b)
-		{
-			Vector3 d = a - b;
-			return d.x * d.x + d.y * d.y + d.z * d.z < 1e-10f;
-		}
-
-		public static bool operator != (Vector3 a, Vector3 b) { return !(a == b); }
-		public override bool Equals (object o) { return o is Vector3 v && x == v.x && y == v.y && z == v.z; }
-		public override int GetHashCode () { return HashCode.Combine (x, y, z); }
-		public override string ToString () { return string.Format (CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", x, y, z); }
 	}
 
 	public struct Quaternion
@@ -54,12 +35,10 @@ namespace UnityEngine
 		public static Quaternion identity { get { return new Quaternion (0f, 0f, 0f, 1f); } }
 
 		// Degrees; z, then x, then y, as in Unity.
-		public static Quaternion Euler (float x, float y, float z)
+		public static Quaternion Euler (Vector3 e)
 		{
-			return Axis (0f, 1f, 0f, y) * Axis (1f, 0f, 0f, x) * Axis (0f, 0f, 1f, z);
+			return Axis (0f, 1f, 0f, e.y) * Axis (1f, 0f, 0f, e.x) * Axis (0f, 0f, 1f, e.z);
 		}
-
-		public static Quaternion Euler (Vector3 e) { return Euler (e.x, e.y, e.z); }
 
 		static Quaternion Axis (float ax, float ay, float az, float degrees)
 		{
@@ -91,22 +70,14 @@ namespace UnityEngine
 	public struct Color
 	{
 		public float r, g, b, a;
-		public Color (float r, float g, float b) : this (r, g, b, 1f) { }
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static Color white { get { return new Color (1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color (0f, 0f, 0f, 1f); } }
 
 		// t is clamped to 0..1.
 		public static Color Lerp (Color from, Color to, float t)
 		{
-			t = Mathf.Clamp01 (t);
+			t = t < 0f ? 0f : t > 1f ? 1f : t;
 			return new Color (from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t, from.a + (to.a - from.a) * t);
 		}
-
-		public static bool operator == (Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
-		public static bool operator != (Color x, Color y) { return !(x == y); }
-		public override bool Equals (object o) { return o is Color c && this == c; }
-		public override int GetHashCode () { return HashCode.Combine (r, g, b, a); }
 	}
 
 	public struct Rect
@@ -118,12 +89,8 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
 		public static float Sin (float f) { return (float)Math.Sin (f); }
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static int Abs (int i) { return Math.Abs (i); }
-		// Halves go to the even number, as in Unity.
-		public static float Round (float f) { return (float)Math.Round (f); }
-		public static float Clamp01 (float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
 	}
 }

@@ -4,12 +4,6 @@ using System.Collections;
 
 namespace UnityEngine
 {
-	// Something a coroutine can yield to wait until it is done (AsyncOperation, WWW, a Coroutine).
-	public interface IYieldDone
-	{
-		bool isDone { get; }
-	}
-
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine (IEnumerator routine)
@@ -21,7 +15,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Coroutine : IYieldDone
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		readonly IEnumerator routine;
@@ -35,10 +29,8 @@ namespace UnityEngine
 			this.routine = routine;
 		}
 
-		bool IYieldDone.isDone { get { return done; } }
-
-		// yield return null (or any other value) waits a frame; an IYieldDone waits until it is done.
-		internal bool Ready { get { return !(waitFor is IYieldDone y) || y.isDone; } }
+		// yield return null waits a frame; an AsyncOperation or a WWW waits until it is done.
+		internal bool Ready { get { return waitFor is AsyncOperation op ? op.isDone : !(waitFor is WWW www) || www.isDone; } }
 
 		internal void Advance ()
 		{

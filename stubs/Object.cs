@@ -30,16 +30,9 @@ namespace UnityEngine
 		public static bool operator != (Object a, Object b) { return !(a == b); }
 		public static implicit operator bool (Object o) { return !IsNull (o); }
 
-		public override bool Equals (object other)
-		{
-			if (other != null && !(other is Object)) {
-				return false;
-			}
-			return this == (Object)other;
-		}
+		public override bool Equals (object other) { return (other == null || other is Object) && this == (Object)other; }
 
 		public override int GetHashCode () { return RuntimeHelpers.GetHashCode (this); }
-		public override string ToString () { return name + " (" + GetType ().Name + ")"; }
 
 		// At the end of the frame: a component alone, or a GameObject with its children.
 		public static void Destroy (Object obj)
@@ -47,19 +40,16 @@ namespace UnityEngine
 			PlayerLoop.QueueDestroy (obj);
 		}
 
-		// Clones a GameObject (or a component's GameObject) with its children and components.
+		// Clones a GameObject with its children and components.
 		public static Object Instantiate (Object original)
 		{
-			return Cloner.Clone (original);
+			return Cloner.Clone ((GameObject)original);
 		}
 
 		// Keeps the object (a component keeps its GameObject) when a scene is loaded.
 		public static void DontDestroyOnLoad (Object target)
 		{
-			GameObject g = target is Component c ? c.gameObject : target as GameObject;
-			if (g != null) {
-				g.dontDestroyOnLoad = true;
-			}
+			(target as GameObject ?? ((Component)target).gameObject).dontDestroyOnLoad = true;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs: typed key/values kept in prefs.txt (JSON) under PlayerLoop.dataPath, in memory only when that is null.
+// Stand-in for Unity's PlayerPrefs: typed key/values kept in prefs.txt (JSON) under PlayerLoop.dataPath.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -12,15 +12,15 @@ namespace UnityEngine
 	{
 		static Dictionary<string, object> values;
 		static string loadedFrom;
-		static string FilePath { get { return PlayerLoop.dataPath == null ? null : Path.Combine (PlayerLoop.dataPath, "prefs.txt"); } }
+		static string FilePath { get { return Path.Combine (PlayerLoop.dataPath, "prefs.txt"); } }
 
-		// Read lazily, and again when dataPath changes or after PlayerLoop.LoadFirst. Stored as "i:5", "f:1.5", "s:text".
+		// Read lazily, and again when dataPath changes or after PlayerLoop.LoadFirst. Stored as "i:5", "s:text".
 		static Dictionary<string, object> Values {
 			get {
 				string path = FilePath;
 				if (values == null || path != loadedFrom) {
 					loadedFrom = path;
-					values = path == null || !File.Exists (path) ? new Dictionary<string, object> ()
+					values = !File.Exists (path) ? new Dictionary<string, object> ()
 						: JsonSerializer.Deserialize<Dictionary<string, string>> (File.ReadAllText (path)).ToDictionary (kv => kv.Key, kv => Parse (kv.Value));
 				}
 				return values;
@@ -30,24 +30,14 @@ namespace UnityEngine
 		static object Parse (string s)
 		{
 			string v = s.Substring (2);
-			return s [0] == 'i' ? int.Parse (v, CultureInfo.InvariantCulture) : s [0] == 'f' ? float.Parse (v, CultureInfo.InvariantCulture) : (object)v;
+			return s [0] == 'i' ? int.Parse (v, CultureInfo.InvariantCulture) : (object)v;
 		}
 
 		internal static void Unload () { values = null; }
 		public static void SetInt (string key, int value) { Set (key, value); }
-		public static void SetFloat (string key, float value) { Set (key, value); }
-		public static void SetString (string key, string value) { Set (key, value ?? ""); }
+		public static void SetString (string key, string value) { Set (key, value); }
 		public static int GetInt (string key, int defaultValue = 0) { return Values.TryGetValue (key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat (string key, float defaultValue = 0f) { return Values.TryGetValue (key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString (string key, string defaultValue = "") { return Values.TryGetValue (key, out object v) && v is string s ? s : defaultValue; }
-		public static bool HasKey (string key) { return Values.ContainsKey (key); }
-
-		public static void DeleteKey (string key)
-		{
-			if (Values.Remove (key)) {
-				Save ();
-			}
-		}
 
 		static void Set (string key, object value)
 		{
@@ -57,11 +47,8 @@ namespace UnityEngine
 
 		public static void Save ()
 		{
-			if (FilePath == null) {
-				return;
-			}
 			Dictionary<string, string> text = Values.ToDictionary (kv => kv.Key,
-				kv => (kv.Value is int ? "i:" : kv.Value is float ? "f:" : "s:") + System.Convert.ToString (kv.Value, CultureInfo.InvariantCulture));
+				kv => (kv.Value is int ? "i:" : "s:") + System.Convert.ToString (kv.Value, CultureInfo.InvariantCulture));
 			Directory.CreateDirectory (PlayerLoop.dataPath);
 			File.WriteAllText (FilePath, JsonSerializer.Serialize (text, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}

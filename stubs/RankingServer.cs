@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -29,21 +30,15 @@ public class RankingServer : IDisposable
 				return;	// stopped
 			}
 			try {
-				if (context.Request.HttpMethod == "POST") {
-					string body;
-					using (StreamReader reader = new StreamReader (context.Request.InputStream, Encoding.UTF8)) {
-						body = reader.ReadToEnd ();
-					}
-					Dictionary<string, string> form = Parse (body);
-					lock (scores) {
-						scores.Add (form);
-					}
-					List<string> pairs = new List<string> ();
-					foreach (KeyValuePair<string, string> p in form) {
-						pairs.Add (p.Key + "=" + p.Value);
-					}
-					Console.WriteLine ("ranking server: " + string.Join (" ", pairs));
+				string body;
+				using (StreamReader reader = new StreamReader (context.Request.InputStream, Encoding.UTF8)) {
+					body = reader.ReadToEnd ();
 				}
+				Dictionary<string, string> form = Parse (body);
+				lock (scores) {
+					scores.Add (form);
+				}
+				Console.WriteLine ("ranking server: " + string.Join (" ", form.Select (p => p.Key + "=" + p.Value)));
 				byte[] ok = Encoding.UTF8.GetBytes ("OK");
 				context.Response.StatusCode = 200;
 				context.Response.ContentLength64 = ok.Length;
@@ -58,11 +53,9 @@ public class RankingServer : IDisposable
 	static Dictionary<string, string> Parse (string body)
 	{
 		Dictionary<string, string> form = new Dictionary<string, string> ();
-		foreach (string pair in body.Split ('&', StringSplitOptions.RemoveEmptyEntries)) {
-			int eq = pair.IndexOf ('=');
-			string key = eq < 0 ? pair : pair.Substring (0, eq);
-			string value = eq < 0 ? "" : pair.Substring (eq + 1);
-			form [Decode (key)] = Decode (value);
+		foreach (string pair in body.Split ('&')) {
+			string[] kv = pair.Split ('=', 2);
+			form [Decode (kv [0])] = Decode (kv [1]);
 		}
 		return form;
 	}

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint (Vector3 position)
 		{
 			float pw = rect.width * Screen.width, ph = rect.height * Screen.height;
-			float halfH = orthographicSize, halfW = ph == 0f ? 0f : orthographicSize * pw / ph;
+			float halfH = orthographicSize, halfW = orthographicSize * pw / ph;
 			Vector3 d = position - transform.position;
 			return new Vector3 (rect.x * Screen.width + (d.x + halfW) / (2f * halfW) * pw,
 				rect.y * Screen.height + (d.y + halfH) / (2f * halfH) * ph, d.z);
@@ -23,39 +23,27 @@ namespace UnityEngine
 		public string text = "";
 	}
 
-	// Playing only records that it was asked to play.
+	// No sound here: playing does nothing.
 	public class AudioSource : Behaviour
 	{
 		public float pitch = 1f;
-		public int playCount;
-		public void Play () { playCount++; }
-		public void PlayDelayed (float delay) { playCount++; }
+		public void PlayDelayed (float delay) { }
 	}
 
-	// A burst plays for duration seconds of game time; a looping one until Stop.
+	// A burst plays for one second of game time.
 	public class ParticleSystem : Component
 	{
-		public bool loop;
-		public float duration = 1f;
-		[SerializeField] bool playing;
-		[SerializeField] float startTime;
+		bool playing;
+		float startTime;
 
 		public void Play ()
 		{
 			playing = true;
-			startTime = Time.time;
+			startTime = (float)Time.gameTime;
 		}
 
 		public void Stop () { playing = false; }
-		public bool isStopped { get { return !playing || (!loop && Time.time - startTime >= duration); } }
-
-		// Its renderer, made on first use when the scene gave it none.
-		public new Renderer renderer {
-			get {
-				Renderer r = GetComponent<Renderer> ();
-				return r != null ? r : (Renderer)gameObject.AddRaw (typeof (Renderer));
-			}
-		}
+		public bool isStopped { get { return !playing || (float)Time.gameTime - startTime >= 1f; } }
 	}
 
 	public class Renderer : Component
@@ -66,8 +54,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Material () { }
-		public Material (Material source) { name = source.name; }
 	}
 
 	public class Collider : Component

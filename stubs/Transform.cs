@@ -1,10 +1,9 @@
 // Stand-in for Unity's Transform: parent and children, local values, and position, scale and rotation through the parents (rotation is not applied to positions).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 m_localPosition;
 		internal Vector3 m_localScale = Vector3.one;
@@ -20,11 +19,6 @@ namespace UnityEngine
 		public Transform parent {
 			get { return m_parent; }
 			set {
-				for (Transform p = value; p != null; p = p.m_parent) {
-					if (p == this) {
-						return;
-					}
-				}
 				SetParentRaw (value);
 				PlayerLoop.RefreshTree (gameObject);
 			}
@@ -42,27 +36,15 @@ namespace UnityEngine
 		}
 
 		public Vector3 position {
-			get { return m_parent == null ? m_localPosition : m_parent.position + Vector3.Scale (m_parent.lossyScale, m_localPosition); }
-			set {
-				if (m_parent == null) {
-					m_localPosition = value;
-				} else {
-					Vector3 s = m_parent.lossyScale, d = value - m_parent.position;
-					m_localPosition = new Vector3 (Div (d.x, s.x), Div (d.y, s.y), Div (d.z, s.z));
-				}
-			}
+			get { return m_parent == null ? m_localPosition : m_parent.position + Scale (m_parent.lossyScale, m_localPosition); }
+			// Set on root objects only (the host's camera).
+			set { m_localPosition = value; }
 		}
 
-		static float Div (float a, float b) { return b == 0f ? 0f : a / b; }
+		static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public Vector3 lossyScale {
-			get { return m_parent == null ? m_localScale : Vector3.Scale (m_parent.lossyScale, m_localScale); }
-		}
-
-		// The angles added up the chain.
-		public Vector3 eulerAngles {
-			get { return m_parent == null ? m_localEulerAngles : m_parent.eulerAngles + m_localEulerAngles; }
-			set { m_localEulerAngles = m_parent == null ? value : value - m_parent.eulerAngles; }
+			get { return m_parent == null ? m_localScale : Scale (m_parent.lossyScale, m_localScale); }
 		}
 
 		// Identity when nothing up the chain is rotated.
@@ -72,9 +54,5 @@ namespace UnityEngine
 				return m_parent == null ? q : m_parent.rotation * q;
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild (int index) { return children [index]; }
-		public IEnumerator GetEnumerator () { return children.ToArray ().GetEnumerator (); }
 	}
 }

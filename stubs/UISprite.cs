@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UISprite : Behaviour
 {
-	public Color color = Color.white;
+	public Color color = new Color (1f, 1f, 1f, 1f);
 	public string spriteName;
 
 	// The same value as color.a.

@@ -1,9 +1,8 @@
-// Stand-in for Unity's WWW and WWWForm: a form POST done for real in the background.
+// Stand-in for Unity's WWW and WWWForm: a form POST done for real when the WWW is made.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -22,32 +21,28 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : IYieldDone
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient (new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds (10) };
-		volatile bool done;
-		string errorText, body;
+		string errorText;
 
+		// The POST is made at once, so it is done before the game's next frame, however fast the frames run.
 		public WWW (string url, WWWForm form)
 		{
-			Task.Run (async () => {
-				try {
-					using (HttpResponseMessage response = await client.PostAsync (url, new FormUrlEncodedContent (form.fields))) {
-						body = await response.Content.ReadAsStringAsync ();
-						if (!response.IsSuccessStatusCode) {
-							errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
-						}
+			try {
+				using (HttpResponseMessage response = client.PostAsync (url, new FormUrlEncodedContent (form.fields)).GetAwaiter ().GetResult ()) {
+					if (!response.IsSuccessStatusCode) {
+						errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
 					}
-				} catch (Exception e) {
-					errorText = e.Message;
 				}
-				done = true;
-			});
+			} catch (Exception e) {
+				errorText = e.Message;
+			}
 		}
 
-		public bool isDone { get { return done; } }
+		// Done once made (see above).
+		public bool isDone { get { return true; } }
 		// null on success
-		public string error { get { return done ? errorText : null; } }
-		public string text { get { return done && body != null ? body : ""; } }
+		public string error { get { return errorText; } }
 	}
 }

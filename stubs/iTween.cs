@@ -15,7 +15,7 @@ public class iTween
 	{
 		public GameObject target;
 		public Kind kind;
-		public bool from, local;
+		public bool from;
 		public Hashtable args;	// a copy of the caller's table, to tell a repeated call
 		public Vector3 start, end;
 		public float time, elapsed;
@@ -51,8 +51,7 @@ public class iTween
 		tween.kind = kind;
 		tween.from = from;
 		tween.args = copy;
-		tween.local = copy.ContainsKey ("islocal") && Convert.ToBoolean (copy ["islocal"]);
-		tween.time = copy.ContainsKey ("time") ? Number (copy ["time"]) : 1f;
+		tween.time = Number (copy ["time"]);
 		tween.ease = copy.ContainsKey ("easetype") ? (EaseType)copy ["easetype"] : EaseType.easeOutExpo;
 
 		Vector3 current = Get (tween);
@@ -80,9 +79,6 @@ public class iTween
 				tweens.Remove (tween);	// destroyed: the tween goes with it
 				continue;
 			}
-			if (!tween.target.activeInHierarchy) {
-				continue;	// inactive: paused
-			}
 			tween.elapsed += deltaTime;
 			bool finished = tween.elapsed >= tween.time - 0.0001f;
 			float k = finished ? 1f : Ease (tween.ease, tween.elapsed / tween.time);
@@ -94,25 +90,22 @@ public class iTween
 		}
 	}
 
+	// oncomplete goes to oncompletetarget, or to the tweened object when no target is given.
 	static void Complete (Tween tween)
 	{
-		string method = tween.args ["oncomplete"] as string;
-		if (string.IsNullOrEmpty (method)) {
-			return;
-		}
-		GameObject receiver = tween.args.ContainsKey ("oncompletetarget") ? tween.args ["oncompletetarget"] as GameObject : tween.target;
-		if (receiver != null) {
-			receiver.SendMessage (method);
+		if (tween.args ["oncomplete"] is string method) {
+			((GameObject)tween.args ["oncompletetarget"] ?? tween.target).SendMessage (method);
 		}
 	}
 
+	// Every caller tweens local values (islocal true).
 	static Vector3 Get (Tween tween)
 	{
 		Transform t = tween.target.transform;
 		switch (tween.kind) {
-		case Kind.Move: return tween.local ? t.localPosition : t.position;
+		case Kind.Move: return t.localPosition;
 		case Kind.Scale: return t.localScale;
-		default: return tween.local ? t.localEulerAngles : t.eulerAngles;
+		default: return t.localEulerAngles;
 		}
 	}
 
@@ -120,9 +113,9 @@ public class iTween
 	{
 		Transform t = tween.target.transform;
 		switch (tween.kind) {
-		case Kind.Move: if (tween.local) t.localPosition = value; else t.position = value; break;
+		case Kind.Move: t.localPosition = value; break;
 		case Kind.Scale: t.localScale = value; break;
-		default: if (tween.local) t.localEulerAngles = value; else t.eulerAngles = value; break;
+		default: t.localEulerAngles = value; break;
 		}
 	}
 

@@ -5,7 +5,7 @@ public class tk2dSprite : Behaviour
 {
 	// The current sprite's name (a field, so Instantiate copies it).
 	public string spriteName;
-	public Color color = Color.white;
+	public Color color = new Color (1f, 1f, 1f, 1f);
 
 	public void SetSprite (string name)
 	{
