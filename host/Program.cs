@@ -6,19 +6,25 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
+	// A port on 127.0.0.1 that nothing listens on now.
+	public static int FreePort ()
+	{
+		TcpListener probe = new TcpListener (IPAddress.Loopback, 0);
+		probe.Start ();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop ();
+		return port;
+	}
+
 	static void Main (string[] args)
 	{
 		string data = Environment.GetEnvironmentVariable ("GAME_DATA");
 		PlayerLoop.dataPath = string.IsNullOrEmpty (data) ? Path.Combine (Directory.GetCurrentDirectory (), "data") : data;
 		Directory.CreateDirectory (PlayerLoop.dataPath);
 
-		TcpListener probe = new TcpListener (IPAddress.Loopback, 0);
-		probe.Start ();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop ();
-
+		int port = FreePort ();
 		using (RankingServer server = new RankingServer (port)) {
 			HostScreen.server = server;
 			RankingManager.serverUrl = "http://127.0.0.1:" + port + "/";

@@ -4,8 +4,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -14,18 +12,9 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-	static readonly int port = FreePort ();
+	static readonly int port = Program.FreePort ();
 	protected static readonly RankingServer server = new RankingServer (port);
 	protected BlockManager bm;
-
-	static int FreePort ()
-	{
-		TcpListener probe = new TcpListener (IPAddress.Loopback, 0);
-		probe.Start ();
-		int free = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop ();
-		return free;
-	}
 
 	protected GameTest ()
 	{
