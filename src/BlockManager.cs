@@ -1068,7 +1068,7 @@ public class BlockManager : MonoBehaviour
 				{
 					for (int x = 0; x < this.blockTotalX; ++x)
 					{
-						if (this.SwapSuccess (this.blocks [y, x], this.blocks [y - 1, x]))
+						if (!this.blocks [y, x].hideFlag && !this.blocks [y - 1, x].hideFlag && this.SwapSuccess (this.blocks [y, x], this.blocks [y - 1, x]))
 						{
 							this.hintBlockAList.Add (this.blocks [y, x]);
 							this.hintBlockBList.Add (this.blocks [y - 1, x]);
@@ -1081,7 +1081,7 @@ public class BlockManager : MonoBehaviour
 				{
 					for (int x = 1; x < this.blockTotalX; ++x)
 					{
-						if (this.SwapSuccess (this.blocks [y, x], this.blocks [y, x - 1]))
+						if (!this.blocks [y, x].hideFlag && !this.blocks [y, x - 1].hideFlag && this.SwapSuccess (this.blocks [y, x], this.blocks [y, x - 1]))
 						{
 							this.hintBlockAList.Add (this.blocks [y, x]);
 							this.hintBlockBList.Add (this.blocks [y, x - 1]);

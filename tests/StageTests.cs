@@ -64,6 +64,17 @@ public class StageTests : GameTest
 		NoExceptions ();
 	}
 
+	[Fact]
+	public void AMoveOnlyThroughAHiddenCellIsNoMoveSoTheBoardIsClearedWhole ()
+	{
+		Stage (3);
+		Paint ("0", ".0000");   // only swapping hidden (0,0) down would make a run
+		Drag (8, 7, 8, 8);      // a bounce: the board is searched again once idle
+		PlayerLoop.Wait (1);
+		Assert.Equal (81 - 4 - 1, bm.releaseTotal);   // all but the hidden cells and the clear block
+		NoExceptions ();
+	}
+
 	// Stars are 4 x the share of time left; saved for a new stage or a better result only.
 	[Theory]
 	[InlineData ("", 1, 45f, "3,")]          // better than the 0 read from no data
