@@ -144,8 +144,8 @@ public class BreathMove : MonoBehaviour
 
 	private void UpdateMove ()
 	{
-		//数値算出＆リセット
-		this.curve = (this.curve < Mathf.PI) ? (this.curve + Time.deltaTime) : -Mathf.PI;
+		//数値算出
+		this.curve += Time.deltaTime;
 
 		//座標
 		this.tempVec = this.transform.localPosition;
@@ -171,8 +171,8 @@ public class BreathMove : MonoBehaviour
 
 	private float UpdateValue (float floatValue, float defValue, float radius, float speed)
 	{
-		// curve advances in seconds and wraps from π to -π. For example, centre 1, radius 0.1 and
-		// speed 2 give values between 0.9 and 1.1, with two cycles per wrap.
+		// curve advances in seconds. For example, centre 1, radius 0.1 and speed 2 give values
+		// between 0.9 and 1.1, one cycle every π seconds.
 		float curve = Mathf.Sin (this.curve * speed);
 		return defValue + curve * radius;
 	}

@@ -108,4 +108,21 @@ public class FlowTests : GameTest
 		PlayerLoop.Wait (0.5f);
 		Assert.InRange (go.transform.localPosition.x, 11.5f, 12.5f);   // 5 + 10 sin(2 * 0.4 s)
 	}
+
+	[Fact]
+	public void BreathingAtAFractionalSpeedSwingsWithoutAJump ()
+	{
+		PlayerLoop.LoadFirst ("Title");
+		GameObject go = new GameObject ("Breather");
+		BreathMove breath = go.AddComponent<BreathMove> ();
+		breath.posMoveRadius = new Vector3 (10, 0, 0);
+		breath.posMoveSpeed = new Vector3 (0.5f, 0, 0);
+		float last = 0, jump = 0;
+		for (int i = 0; i < 600; i++) {
+			PlayerLoop.Step ();
+			jump = System.Math.Max (jump, Mathf.Abs (go.transform.localPosition.x - last));
+			last = go.transform.localPosition.x;
+		}
+		Assert.InRange (jump, 0.01f, 10 * 0.5f / 60 * 1.01f);   // the steepest step of 10 sin(0.5 t)
+	}
 }
