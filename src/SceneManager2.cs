@@ -19,8 +19,9 @@ public class SceneManager2 : MonoBehaviour {
   bool                              sceneChangeTiming;
 
   void Start() {
-	// A duplicate from a later load removes only this component.
+	// A duplicate from a later load removes only this component; its Update may still run this frame.
 	if ( instance != null ) {
+	  updateFunc = UpdateDummy;
 	  Destroy( this );
 	  return;
 	}
