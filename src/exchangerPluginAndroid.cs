@@ -172,15 +172,17 @@ public class ExchangerPluginAndroid : MonoBehaviour
 		Debug.Log ("EXCHANGER_UNITY Wrapper called onShowNotPossible : cause [" + cause + "]");
 		if (onShowNotPossible != null)
 		{
-			// The catch covers exceptions thrown by subscribers too. In that case the handlers run
-			// a second time with ShowErrorNoApplication.
+			// Only the cause is read inside the try, so a subscriber's exception is not taken for
+			// an unreadable cause.
+			int value;
 			try {
-				onShowNotPossible (Convert.ToInt32 (cause));
+				value = Convert.ToInt32 (cause);
 			}
 			catch {
 				Debug.Log ("EXCHANGER_UNITY Wrapper sends an incorrect cause [" + cause + "]");
-				onShowNotPossible (ShowErrorNoApplication);
+				value = ShowErrorNoApplication;
 			}
+			onShowNotPossible (value);
 		}
 	}
 
