@@ -191,13 +191,15 @@ public class ExchangerPluginAndroid : MonoBehaviour
 		Debug.Log ("EXCHANGER_UNITY Wrapper called onShowNotPossible in finish context : cause [" + cause + "]");
 		if (onShowNotPossible != null)
 		{
+			int value;
 			try {
-				onShowNotPossible (Convert.ToInt32 (cause));
+				value = Convert.ToInt32 (cause);
 			}
 			catch {
 				Debug.Log ("EXCHANGER_UNITY Wrapper sends an incorrect cause [" + cause + "]");
-				onShowNotPossible (ShowErrorNoApplication);
+				value = ShowErrorNoApplication;
 			}
+			onShowNotPossible (value);
 		}
 
 		// The app quits unless a delegate returns false. A missing delegate, an unparsable cause
