@@ -225,15 +225,16 @@ public class ExchangerPluginAndroid : MonoBehaviour
 		Debug.Log ("EXCHANGER_UNITY Wrapper called onDismiss : cause [" + cause + "]");
 		if (onDismiss != null)
 		{
+			int value;
 			try {
-				onDismiss (Convert.ToInt32 (cause));
+				value = Convert.ToInt32 (cause);
 			}
 			catch {
-				// An unparsable dismiss cause, or a subscriber exception, is reported again as
-				// DismissCloseButton.
+				// An unparsable dismiss cause is reported as DismissCloseButton.
 				Debug.Log ("EXCHANGER_UNITY Wrapper sends an incorrect cause [" + cause + "]");
-				onDismiss (DismissCloseButton);
+				value = DismissCloseButton;
 			}
+			onDismiss (value);
 		}
 	}
 }
