@@ -9,7 +9,7 @@ namespace ObveZa.Android {
         public string applicationCode;
 
         void Start () {
-			ExchangerPluginAndroid.Start(applicationCode, 2, false);
+			ExchangerPluginAndroid.Start(applicationCode, ExchangerPluginAndroid.OrientationPortrait, false);
         }
 
         void Update () {
