@@ -98,9 +98,9 @@ namespace ObveZa.Android.Ad {
             var left = (int)topLeft.x;
             // Screen y counts from the bottom, and the native side gets top-based values. Example:
             // height 1280, y 1000 gives top 280. Casts truncate.
-            var top = (int)((float)Screen.height - topLeft.y);
+            var top = (int)(Screen.height - topLeft.y);
             var right = (int)bottomRight.x;
-            var bottom = (int)((float)Screen.height - bottomRight.y);
+            var bottom = (int)(Screen.height - bottomRight.y);
             CallStaticAction ("Create", id, left, top, right, bottom);
             // Marks that icons exist, so the next AllDestroy reaches the native side.
             isDestroy = true;

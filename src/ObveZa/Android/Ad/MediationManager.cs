@@ -144,9 +144,9 @@ namespace ObveZa.Android.Ad {
 
             var left = (int)topLeft.x;
             // Flips to a top-based y. Example: height 1280, y 1000 gives 280.
-            var top = (int)((float)Screen.height - topLeft.y);
+            var top = (int)(Screen.height - topLeft.y);
             var right = (int)bottomRight.x;
-            var bottom = (int)((float)Screen.height - bottomRight.y);
+            var bottom = (int)(Screen.height - bottomRight.y);
             // The result is whatever CallStaticAction reports.
             return CallStaticAction ("Create", id, left, top, right, bottom);
         }
