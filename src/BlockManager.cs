@@ -326,31 +326,30 @@ public class BlockManager : MonoBehaviour
 	{
 		Vector3 mousePos = Input.mousePosition;
 		//Mathf.Infinity
-		float max = 1000000.0f;
+		float minDis = 1000000.0f;
 		float dis;
-		// Finds the block nearest the pointer in screen pixels. The loop names are swapped, but
-		// the indexing still matches [y, x].
-		Block revBl = null;
+		// Finds the block nearest the pointer in screen pixels.
+		Block nearBlock = null;
 
 		//クリックした位置に最も近いブロックを探す
-		for (int y = 0; y < this.blockTotalX; ++y)
+		for (int x = 0; x < this.blockTotalX; ++x)
 		{
-			for (int x = 0; x < this.blockTotalY; ++x)
+			for (int y = 0; y < this.blockTotalY; ++y)
 			{
 				//マウスとブロックの距離
-				dis = Vector2.Distance (this.eyeCamera.WorldToScreenPoint (this.blocks [x, y].transform.position), mousePos);
+				dis = Vector2.Distance (this.eyeCamera.WorldToScreenPoint (this.blocks [y, x].transform.position), mousePos);
 				//今回の物が最も近いなら
-				if (dis < max)
+				if (dis < minDis)
 				{
 					//距離記憶
-					max = dis;
+					minDis = dis;
 					//ブロック脳内オフセット
-					revBl = this.blocks [x, y];
+					nearBlock = this.blocks [y, x];
 				}
 			}
 		}
 		//非表示ブロックはキャッチしない
-		if (revBl.hideFlag)
+		if (nearBlock.hideFlag)
 		{
 			return;
 		}
@@ -359,7 +358,7 @@ public class BlockManager : MonoBehaviour
 		if (this.catchBlock != null)
 		{
 			//今回のキャッチ位置が前回と隣同士か
-			int judge = Mathf.Abs (revBl.indexX - this.catchBlock.indexX) + Mathf.Abs (revBl.indexY - this.catchBlock.indexY);
+			int judge = Mathf.Abs (nearBlock.indexX - this.catchBlock.indexX) + Mathf.Abs (nearBlock.indexY - this.catchBlock.indexY);
 			//隣同士なら
 			if (judge <= 1)
 			{
@@ -372,7 +371,7 @@ public class BlockManager : MonoBehaviour
 				}
 
 				//スワップブロック決定
-				this.swapBlock = revBl;
+				this.swapBlock = nearBlock;
 				//終了
 				return;
 			}
@@ -386,11 +385,11 @@ public class BlockManager : MonoBehaviour
 
 		//条件を満たしているかの判定
 		this.catchPos = mousePos;
-		this.catchBlock = revBl;
+		this.catchBlock = nearBlock;
 
-		// max holds the pointer's screen distance to the nearest centre, so a click farther than
+		// minDis holds the pointer's screen distance to the nearest centre, so a click farther than
 		// blockOffsetX from every block catches nothing.
-		if (this.catchBlock.status != Block.Status.Wait || this.catchBlock.releaseFlag || max > this.blockOffsetX)
+		if (this.catchBlock.status != Block.Status.Wait || this.catchBlock.releaseFlag || minDis > this.blockOffsetX)
 		{
 			catchBlock = null;
 		}
@@ -404,34 +403,34 @@ public class BlockManager : MonoBehaviour
 			//マウスの現在位置
 			Vector3 mousePos = Input.mousePosition;
 			//Mathf.Infinity
-			float max = 1000000.0f;
+			float minDis = 1000000.0f;
 			// No target is chosen while the pointer is still over the caught block. After that,
 			// the direction comes from the dominant axis of the drag since the click, not from the
 			// block under the pointer. Screen y grows upward, so a positive y drag means the row
 			// above.
 			float dis;
-			Block revBl = null;
+			Block nearBlock = null;
 
 			//クリックした位置に最も近いブロックを探す
-			for (int y = 0; y < this.blockTotalX; ++y)
+			for (int x = 0; x < this.blockTotalX; ++x)
 			{
-				for (int x = 0; x < this.blockTotalY; ++x)
+				for (int y = 0; y < this.blockTotalY; ++y)
 				{
 					//マウスとブロックの距離
-					dis = Vector2.Distance (this.eyeCamera.WorldToScreenPoint (this.blocks [x, y].transform.position), mousePos);
+					dis = Vector2.Distance (this.eyeCamera.WorldToScreenPoint (this.blocks [y, x].transform.position), mousePos);
 					//今回の物が最も近いなら
-					if (dis < max)
+					if (dis < minDis)
 					{
 						//距離記憶
-						max = dis;
+						minDis = dis;
 						//ブロック脳内オフセット
-						revBl = this.blocks [x, y];
+						nearBlock = this.blocks [y, x];
 					}
 				}
 			}
 
 			//キャッチ位置と等しくないか
-			if (revBl != null && revBl.indexX == this.catchBlock.indexX && revBl.indexY == this.catchBlock.indexY)
+			if (nearBlock != null && nearBlock.indexX == this.catchBlock.indexX && nearBlock.indexY == this.catchBlock.indexY)
 			{
 				//入れ換えない
 				return;
