@@ -65,7 +65,7 @@ public class BlockManager : MonoBehaviour
 	public int releaseTotal;
 	[HideInInspector]
 	public int comboCount;
-	private bool cantSameCheckFlag = true;
+	private bool canSameCheckFlag = true;
 	private Block hintBlockA;
 	private Block hintBlockB;
 	private List<Block> hintBlockAList = new List<Block>();
@@ -136,7 +136,7 @@ public class BlockManager : MonoBehaviour
 		this.clearBlockCTotal = 0;
 
 		//座標を仮設定してブロック配置
-		Vector3 revPos;
+		Vector3 pos;
 		for (int y = 0; y < this.blockTotalY; ++y)
 		{
 			for (int x = 0; x < this.blockTotalX; ++x)
@@ -152,15 +152,15 @@ public class BlockManager : MonoBehaviour
 				}
 
 				//座標を一旦代入
-				revPos = this.blocks [y, x].transform.localPosition;
+				pos = this.blocks [y, x].transform.localPosition;
 
 				//座標設定
-				revPos.x = this.blockBase.transform.localPosition.x + this.blockOffsetX * x;
+				pos.x = this.blockBase.transform.localPosition.x + this.blockOffsetX * x;
 				// Subtracting makes rows run downward from the template, so row 0 is the top.
-				revPos.y = this.blockBase.transform.localPosition.y - this.blockOffsetY * y;
+				pos.y = this.blockBase.transform.localPosition.y - this.blockOffsetY * y;
 
 				//座標を戻す
-				this.blocks [y, x].transform.localPosition = revPos;
+				this.blocks [y, x].transform.localPosition = pos;
 				//スケールを設定
 				this.blocks [y, x].transform.localScale = this.blockBase.transform.localScale;
 				//角度を初期化
@@ -571,36 +571,36 @@ public class BlockManager : MonoBehaviour
 	//同色ブロックのチェック
 	private bool SameCheck (Block center)
 	{
-		Block revBlock;
+		Block block;
 		//横並び
 		int xSame = 0;
 		//縦並び
 		int ySame = 0;
 		// Only blockReleaseCount cells on each side are scanned, clamped to the board. With count
 		// 5 and centre x 2, that is columns 0 to 7.
-		int kariXFirst = center.indexX - this.blockReleaseCount;
-		int kariXEnd = center.indexX + this.blockReleaseCount;
-		int kariYFirst = center.indexY - this.blockReleaseCount;
-		int kariYEnd = center.indexY + this.blockReleaseCount;
+		int xFirst = center.indexX - this.blockReleaseCount;
+		int xEnd = center.indexX + this.blockReleaseCount;
+		int yFirst = center.indexY - this.blockReleaseCount;
+		int yEnd = center.indexY + this.blockReleaseCount;
 		// 配列外なら配列内に戻す
-		if (kariXFirst < 0)
-		{	kariXFirst = 0;	}
-		if (kariXEnd >= this.blockTotalX)
-		{	kariXEnd = this.blockTotalX -1;	}
-		if (kariYFirst < 0)
-		{	kariYFirst = 0;	}
-		if (kariYEnd >= this.blockTotalY)
-		{	kariYEnd = this.blockTotalY - 1;	}
+		if (xFirst < 0)
+		{	xFirst = 0;	}
+		if (xEnd >= this.blockTotalX)
+		{	xEnd = this.blockTotalX -1;	}
+		if (yFirst < 0)
+		{	yFirst = 0;	}
+		if (yEnd >= this.blockTotalY)
+		{	yEnd = this.blockTotalY - 1;	}
 
 
 		//横並びチェック
-		for (int x = kariXFirst; x <= kariXEnd; ++x)
+		for (int x = xFirst; x <= xEnd; ++x)
 		{
-			revBlock = this.blocks [center.indexY, x];
+			block = this.blocks [center.indexY, x];
 
 			//中心のブロックと色が同じならカウントをプラス
-			if (revBlock.blockColor == center.blockColor && revBlock.status == Block.Status.Wait 
-				&& revBlock.type != Block.Type.ClearBlock && !revBlock.releaseFlag && !revBlock.hideFlag)
+			if (block.blockColor == center.blockColor && block.status == Block.Status.Wait 
+				&& block.type != Block.Type.ClearBlock && !block.releaseFlag && !block.hideFlag)
 			{
 				xSame++;
 			}
@@ -618,13 +618,13 @@ public class BlockManager : MonoBehaviour
 			}
 		}
 		//縦並びチェック
-		for (int y = kariYFirst; y <= kariYEnd; ++y)
+		for (int y = yFirst; y <= yEnd; ++y)
 		{
-			revBlock = this.blocks [y, center.indexX];
+			block = this.blocks [y, center.indexX];
 
 			//中心のブロックと色が同じならカウントをプラス
-			if (revBlock.blockColor == center.blockColor && revBlock.status == Block.Status.Wait 
-				&& revBlock.type != Block.Type.ClearBlock && !revBlock.releaseFlag && !revBlock.hideFlag)
+			if (block.blockColor == center.blockColor && block.status == Block.Status.Wait 
+				&& block.type != Block.Type.ClearBlock && !block.releaseFlag && !block.hideFlag)
 			{
 				ySame++;
 			}
@@ -664,9 +664,9 @@ public class BlockManager : MonoBehaviour
 		blockB.status = this.statusTemp;
 
 		//リリースフラグ入れ替え
-		bool revFlag = blockA.releaseFlag;
+		bool flagTemp = blockA.releaseFlag;
 		blockA.releaseFlag = blockB.releaseFlag;
-		blockB.releaseFlag = revFlag;
+		blockB.releaseFlag = flagTemp;
 
 		//変更先タイプ入れ替え
 		this.typeTemp = blockA.changeType;
@@ -1058,7 +1058,7 @@ public class BlockManager : MonoBehaviour
 		{
 			// The search runs once per idle period. The flag is raised again as soon as the board
 			// gets busy.
-			if (cantSameCheckFlag)
+			if (canSameCheckFlag)
 			{
 				bool flag = false;
 
@@ -1115,7 +1115,7 @@ public class BlockManager : MonoBehaviour
 				}
 
 				//もう一度確認しないためにフラグを下す
-				cantSameCheckFlag = false;
+				canSameCheckFlag = false;
 			}
 
 			if (this.hintBlockA != null)
@@ -1136,7 +1136,7 @@ public class BlockManager : MonoBehaviour
 		else
 		{
 			//フラグを上げてもう一度消えるブロックを探す
-			cantSameCheckFlag = true;
+			canSameCheckFlag = true;
 			//タイマー初期化
 			this.hintTimer = 0.0f;
 			//消えるブロックが存在する場合
