@@ -82,14 +82,14 @@ public class StageIcon : MonoBehaviour {
 
 			// Only unlocked icons keep a TouchMessage, routed to SetStage before loading the Stage
 			// scene.
-			TouchMessage mes = GetComponent<TouchMessage> ();
-			mes.nextSceneName = "Stage";
-			if (mes.sendObjects.Count <= 0) {
-				mes.sendObjects.Add (new TouchMessage.SendObject ());
+			TouchMessage touchMessage = GetComponent<TouchMessage> ();
+			touchMessage.nextSceneName = "Stage";
+			if (touchMessage.sendObjects.Count <= 0) {
+				touchMessage.sendObjects.Add (new TouchMessage.SendObject ());
 			}
 
-			mes.sendObjects [0].sendObject = gameObject;
-			mes.sendObjects [0].methodName = "SetStage";
+			touchMessage.sendObjects [0].sendObject = gameObject;
+			touchMessage.sendObjects [0].methodName = "SetStage";
 
 			// Init runs from StageIconManager and again from Start: one button, so one event a tap.
 			AnalyticsButton analyticsButton = GetComponent<AnalyticsButton> ();

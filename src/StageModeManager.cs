@@ -86,10 +86,10 @@ public class StageModeManager : GameManager {
 
 					StageData.stageNumber++;
 
-					AnalyticsButton sa = resultWindow.retryButton.gameObject.AddComponent<AnalyticsButton> ();
-					sa.category = "Stage";
-					sa.action = "Click";
-					sa.label = "Stage_" + (StageData.stageNumber-1).ToString ("000");
+					AnalyticsButton analyticsButton = resultWindow.retryButton.gameObject.AddComponent<AnalyticsButton> ();
+					analyticsButton.category = "Stage";
+					analyticsButton.action = "Click";
+					analyticsButton.label = "Stage_" + (StageData.stageNumber-1).ToString ("000");
 
 				}
 
@@ -119,7 +119,7 @@ public class StageModeManager : GameManager {
 	}
 
 	/// <summary>
-	/// Loads only once per process. The block from line 308 moves older per-stage "StageNNN" flags
+	/// The list loads only once per process. The block after it moves older per-stage "StageNNN" flags
 	/// into starData and runs again only while "Stage002" is true.
 	/// </summary>
 	public static void LoadStarData ()
