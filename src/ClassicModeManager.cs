@@ -70,20 +70,20 @@ public class ClassicModeManager : GameManager {
 		timeGauge.stop = true;
 		blockManager.stopFlag = true;
 		// ブロックマネージャの上移動
-		Hashtable hash1 = new Hashtable();
-		hash1.Add("oncompletetarget", gameObject);
+		Hashtable hash = new Hashtable();
+		hash.Add("oncompletetarget", gameObject);
         // iTween calls this method by name, so renaming LevelUp_flow2 breaks the chain.
-        hash1.Add("oncomplete", "LevelUp_flow2"); 
-		hash1.Add("time", 3);
-		hash1.Add("y", -800);
-		hash1.Add("islocal", true);
-		iTween.MoveTo(blockManager.gameObject, hash1);
+        hash.Add("oncomplete", "LevelUp_flow2"); 
+		hash.Add("time", 3);
+		hash.Add("y", -800);
+		hash.Add("islocal", true);
+		iTween.MoveTo(blockManager.gameObject, hash);
 		// クリアロゴの出現
-		hash1 = new Hashtable();
-		hash1.Add("time", 1);
-		hash1.Add("y", 0);
-		hash1.Add("islocal", true);
-		iTween.MoveTo(ClearLogo.gameObject, hash1);
+		hash = new Hashtable();
+		hash.Add("time", 1);
+		hash.Add("y", 0);
+		hash.Add("islocal", true);
+		iTween.MoveTo(ClearLogo.gameObject, hash);
 	}
 	void LevelUp_flow2(){
 		// ブロック整形
@@ -108,19 +108,19 @@ public class ClassicModeManager : GameManager {
         }
 
 	      // ブロックマネージャの戻し
-		Hashtable hash1 = new Hashtable();
-		hash1.Add("oncompletetarget", gameObject);
-        hash1.Add("oncomplete", "LevelUp_flow3");
-		hash1.Add("time", 2);
-		hash1.Add("y", 0);
-		hash1.Add("islocal", true);
-		iTween.MoveTo(blockManager.gameObject, hash1);
+		Hashtable hash = new Hashtable();
+		hash.Add("oncompletetarget", gameObject);
+        hash.Add("oncomplete", "LevelUp_flow3");
+		hash.Add("time", 2);
+		hash.Add("y", 0);
+		hash.Add("islocal", true);
+		iTween.MoveTo(blockManager.gameObject, hash);
 		// クリアロゴの退場
-		hash1 = new Hashtable();
-		hash1.Add("time", 1.5f);
-		hash1.Add("y", 800);
-		hash1.Add("islocal", true);
-		iTween.MoveTo(ClearLogo.gameObject, hash1);
+		hash = new Hashtable();
+		hash.Add("time", 1.5f);
+		hash.Add("y", 800);
+		hash.Add("islocal", true);
+		iTween.MoveTo(ClearLogo.gameObject, hash);
 
 	}
     void LevelUp_flow3() {
