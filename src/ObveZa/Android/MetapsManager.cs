@@ -5,7 +5,7 @@ namespace ObveZa.Android {
     /// Starts the plugin in Start with applicationCode; Show opens the full-screen offer wall.
     /// </summary>
     public class MetapsManager : ObveZa.MonoBehaviour.Singleton.DontDestroyAndroidSingleton<MetapsManager> {
-        /** Meataps用 アプリケーションコード */
+        /** Metaps用 アプリケーションコード */
         public string applicationCode;
 
         void Start () {

@@ -17,7 +17,7 @@ namespace ObveZa.MonoBehaviour.Camera {
 
 		void Start() {
 			Basic.Camera.Aspect.AdjustAspect(target, width, height);
-			//最初に一度調整し、oldWidthとoldHeightを更新する。Updatemの呼び出し中に毎回updateすると重すぎるので。
+			//最初に一度調整し、oldWidthとoldHeightを更新する。Updateの呼び出し中に毎回updateすると重すぎるので。
 			oldWidth = width;
 			oldHeight = height;
 		}
